@@ -50,6 +50,7 @@ namespace Torritix.SupportAssist.Client.ServiceStub
             builder.WebHost.ConfigureKestrel(kestrel => kestrel.Listen(IPAddress.Loopback, port, listen => listen.UseHttps(certificate)));
             WebApplication app = builder.Build();
             app.Run(AnswerAsync);
+            await app.StartAsync();
 
             X509Certificate2 trustedCertificate = null;
             if (trustCertificate)
@@ -57,7 +58,6 @@ namespace Torritix.SupportAssist.Client.ServiceStub
                 trustedCertificate = X509CertificateLoader.LoadCertificate(certificate.RawData);
                 ChangeRootStore(store => store.Add(trustedCertificate));
             }
-            await app.StartAsync();
             return new SoapServiceStub(app, trustedCertificate);
         }
 
