@@ -46,7 +46,16 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure
             {
                 using (var client = _channelFactory.CreateChannel() as IDisposable)
                 {
-                    return func((T)client);
+                    try
+                    {
+                        return func((T)client);
+                    }
+                    catch when (((ICommunicationObject)client).State == CommunicationState.Faulted)
+                    {
+                        // Closing a faulted channel throws and hides this error: abort it instead.
+                        ((ICommunicationObject)client).Abort();
+                        throw;
+                    }
                 }
             }
             catch (ProtocolException ex)
@@ -67,7 +76,16 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure
             {
                 using (var client = _channelFactory.CreateChannel() as IDisposable)
                 {
-                    action((T)client);
+                    try
+                    {
+                        action((T)client);
+                    }
+                    catch when (((ICommunicationObject)client).State == CommunicationState.Faulted)
+                    {
+                        // Closing a faulted channel throws and hides this error: abort it instead.
+                        ((ICommunicationObject)client).Abort();
+                        throw;
+                    }
                 }
             }
             catch (ProtocolException ex)

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Security;
 using System.Text.RegularExpressions;
@@ -39,6 +41,17 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure.Tests
         }
 
         [Fact]
+        public async Task Invoke_ThrowsTheErrorThatFaultedTheChannel()
+        {
+            // A session binding faults its channel when the call fails; the stub refuses its WebSocket upgrade.
+            await CallStubAsync(true, false, channel =>
+            {
+                Assert.Contains("status code '500'", Assert.Throws<CommunicationException>(() => channel.Invoke(service => service.Echo("with result"))).Message);
+                Assert.Contains("status code '500'", Assert.Throws<CommunicationException>(() => channel.Invoke(service => { service.Echo("without result"); })).Message);
+            }, new WebSocketBindingProvider());
+        }
+
+        [Fact]
         public async Task Invoke_RefusesAnUntrustedServer()
         {
             var error = await Assert.ThrowsAsync<SecurityNegotiationException>(() => CallStubAsync(false, false, channel => channel.Invoke(service => service.Echo("untrusted"))));
@@ -55,13 +68,13 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure.Tests
             Assert.DoesNotContain(">> WriteMessage", off);
         }
 
-        private static async Task CallStubAsync(bool trusted, bool logging, Action<WebServiceChannel<IEchoService>> call)
+        private static async Task CallStubAsync(bool trusted, bool logging, Action<WebServiceChannel<IEchoService>> call, IBindingProvider bindingProvider = null)
         {
             SoapServiceStub stub = await SoapServiceStub.StartAsync(0, trusted);
             try
             {
                 var factory = new WebServiceChannelFactory(new IEndpointBehavior[] { new WebServiceMessageBehavior(logging) });
-                using (var channel = (WebServiceChannel<IEchoService>)factory.CreateServiceChannel<IEchoService>(new SecureBasicHttpBindingProvider(), $"https://localhost:{stub.Port}/EchoService"))
+                using (var channel = (WebServiceChannel<IEchoService>)factory.CreateServiceChannel<IEchoService>(bindingProvider ?? new SecureBasicHttpBindingProvider(), $"https://localhost:{stub.Port}/EchoService"))
                 {
                     call(channel);
                 }
@@ -86,6 +99,21 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure.Tests
                 Trace.Listeners.Remove(listener);
             }
             return writer.ToString();
+        }
+
+        private class WebSocketBindingProvider : IBindingProvider
+        {
+            public Binding GetBinding()
+            {
+                var binding = new NetHttpsBinding();
+                binding.WebSocketSettings.TransportUsage = WebSocketTransportUsage.Always;
+                return binding;
+            }
+
+            public IEndpointBehavior GetBindingEndpointBehavior()
+            {
+                return null;
+            }
         }
     }
 }
