@@ -99,7 +99,8 @@ namespace Torritix.SupportAssist.Client.ServiceStub
         {
             using (RSA key = RSA.Create(2048))
             {
-                var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                // A subject of its own: with two stubs running, a shared one lets the chain pick the other stub's root.
+                var request = new CertificateRequest("CN=localhost, OU=" + Guid.NewGuid(), key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
                 var alternativeNames = new SubjectAlternativeNameBuilder();
                 alternativeNames.AddDnsName("localhost");
                 request.CertificateExtensions.Add(alternativeNames.Build());
