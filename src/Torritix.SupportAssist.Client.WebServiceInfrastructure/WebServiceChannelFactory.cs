@@ -65,7 +65,7 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure
                 foreach (var behavior in _customEndpointBehaviors) channelFactory.Endpoint.EndpointBehaviors.Add(behavior);
                 foreach (OperationDescription operation in channelFactory.Endpoint.Contract.Operations)
                 {
-                    var dataContractBehavior = operation.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+                    var dataContractBehavior = operation.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
