@@ -110,10 +110,9 @@ namespace Torritix.SupportAssist.Client.WebServiceInfrastructure
                     {
                         if (_channelFactory != null)
                         {
-                            var channelFactory = (ICommunicationObject)_channelFactory;
-                            if (channelFactory != null && channelFactory.State == CommunicationState.Opened)
+                            if (_channelFactory.State == CommunicationState.Opened)
                             {
-                                channelFactory.Close();
+                                _channelFactory.Close();
                             }
                         }
                     }
